@@ -4,7 +4,6 @@ using System.Linq;
 using Nova.LCT.Message.Client;
 using Nova.LCT.GigabitSystem.Common;
 using Nova.LCT.GigabitSystem.HWConfigAccessor;
-using Nova.Windows.Forms;
 using ScanBoardConfig;
 using System.Threading;
 using Nova.LCT.GigabitSystem.Log;
