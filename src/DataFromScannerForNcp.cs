@@ -52,7 +52,7 @@ namespace Nova.LCT.Ncp.Manager
             //优先定否支持NCP的
             List<int> senderlinklist;
             // senderlinklist holds the first linked port per sender, or -1 when none is linked.
-            // Senders whose link query came back empty add no entry.
+            // A sender whose link query came back empty adds -1 too, so the list holds one entry per sender.
             showType = GetEffecLink(comport, deviceCount, out senderlinklist);//获取每个发送卡第一个存在的端口号
             // SupportNcp and NoScanBd are final. Only the fall-through CurRcfgxOther result goes
             // on to inspect the file type.
@@ -123,6 +123,7 @@ namespace Nova.LCT.Ncp.Manager
                 // out, so a slow sender counts as unlinked.
                 if (senderLink == null || senderLink.Count == 0)
                 {
+                    senderLinkList.Add(-1);
                     nolinkCount++;
                     continue;
                 }
@@ -232,8 +233,7 @@ namespace Nova.LCT.Ncp.Manager
                 ScanBdPos);
             if (receivedData == null || receivedData.Length == 0)
             {
-                // The sender index is logged as 0 here regardless of ScanBdPos.SenderIndex.
-                SystemLogCtrl.Info(string.Format("0-{0}-{1}data=null", ScanBdPos.PortIndex, ScanBdPos.ScanBdIndex));
+                SystemLogCtrl.Info(string.Format("{0}-{1}-{2}data=null", ScanBdPos.SenderIndex, ScanBdPos.PortIndex, ScanBdPos.ScanBdIndex));
                 return false;
             }
             if (receivedData[0] == 0x5A)
@@ -256,7 +256,7 @@ namespace Nova.LCT.Ncp.Manager
 
             if (receivedData == null || receivedData.Length == 0)
             {
-                SystemLogCtrl.Info(string.Format("0-{0}-{1} modeleid data=null", ScanBdPos.PortIndex, ScanBdPos.ScanBdIndex));
+                SystemLogCtrl.Info(string.Format("{0}-{1}-{2} modeleid data=null", ScanBdPos.SenderIndex, ScanBdPos.PortIndex, ScanBdPos.ScanBdIndex));
                 return false;
             }
             // Little-endian 16-bit ID. For example, bytes 0x34, 0x12 give 0x1234. A reply of only

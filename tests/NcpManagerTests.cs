@@ -69,6 +69,14 @@ public class NcpManagerTests
     }
 
     [Fact]
+    public void GetScanBdState_ReadsTheLinkedSenderAfterASilentOne()
+    {
+        ScanBoardPosition board = AddScreen(2, 1);
+        Write(board, AddressMapping.NcpCabinetInfoAddr, 0x5A);
+        Assert.Equal(ShowType.CurNcpFile, _scanner.GetScanBdState(Com));
+    }
+
+    [Fact]
     public void GetSenderLink_GivesOnePortPerBitAndNoLinksWhenSenderIsSilent()
     {
         _server.AddDevice(Com, DeviceTypes.SENDER, new ScanBoardPosition());
