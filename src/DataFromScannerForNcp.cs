@@ -113,7 +113,7 @@ namespace Nova.LCT.Ncp.Manager
         private NcpFileModel.ScanBdShowType GetEffecLink(string comport, int deviceCount, out List<int> senderLinkList)
         {
             List<bool> senderLink;
-            int senderlink, nolinkCount = 0;
+            int firstLinkedPort, nolinkCount = 0;
             senderLinkList = new List<int>();
             for (int i = 0; i < deviceCount; i++)
             {
@@ -127,14 +127,14 @@ namespace Nova.LCT.Ncp.Manager
                     nolinkCount++;
                     continue;
                 }
-                senderlink = senderLink.IndexOf(true, 0);
-                senderLinkList.Add(senderlink);
-                if (senderlink == -1)
+                firstLinkedPort = senderLink.IndexOf(true, 0);
+                senderLinkList.Add(firstLinkedPort);
+                if (firstLinkedPort == -1)
                 {
                     nolinkCount++;
                     continue;
                 }
-                if (!senderLink[senderlink])
+                if (!senderLink[firstLinkedPort])
                 {
                     nolinkCount++;
                     continue;
